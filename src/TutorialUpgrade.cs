@@ -1,0 +1,4 @@
+public static class TutorialUpgrade
+{
+    public static bool isTutorial;
+}

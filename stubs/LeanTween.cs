@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { linear, easeInOutSine, easeInBack }
+public enum LeanTweenType { easeInOutSine, easeInBack }
 
 public class LTDescr
 {

@@ -17,7 +17,7 @@ namespace UnityEngine.Purchasing
     }
 
     public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
     public enum InitializationFailureReason { }
     public enum PurchaseFailureReason { PaymentDeclined }
 

@@ -201,7 +201,6 @@ namespace UnityEngine
 
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     public class SerializeField : Attribute { }
@@ -302,12 +301,14 @@ namespace UnityEngine
                 frame++;
                 Time.deltaTime = 1f / 60;
                 Time.time = frame / 60f;
-                Behaviours().Where(b => !b.started).ToList().ForEach(b =>
+                foreach (MonoBehaviour b in Behaviours())
                 {
-                    if (!b.Live || b.started) return;
-                    b.started = true;
-                    b.Call("Start");
-                });
+                    if (b.Live && !b.started)
+                    {
+                        b.started = true;
+                        b.Call("Start");
+                    }
+                }
                 Action[] due = nextFrame.ToArray();
                 nextFrame.Clear();
                 foreach (Action action in due) action();

@@ -25,13 +25,9 @@ namespace UnityEngine
             return clone;
         }
 
-        public static void Destroy(Object o)
-        {
-            if (o is GameObject g) g.Kill();
-            else if (o is Component c) c.Kill();
-        }
+        public static void Destroy(Object o) => ((GameObject)o).Kill();
 
-        public static void DontDestroyOnLoad(Object o) => ((o as Component)?.gameObject ?? (GameObject)o).kept = true;
+        public static void DontDestroyOnLoad(Object o) => ((GameObject)o).kept = true;
     }
 
     public sealed class GameObject : Object
@@ -141,13 +137,6 @@ namespace UnityEngine
         internal void Disable()
         {
             if (awoken && (this as Behaviour)?.enabled != false) Call("OnDisable");
-        }
-
-        internal void Kill()
-        {
-            if (Live) Call("OnDisable");
-            destroyed = true;
-            gameObject.components.Remove(this);
         }
 
         internal Component CloneTo(GameObject g)

@@ -46,7 +46,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
         arrayPriceText[2].text = GameSetting.localPriceArray[5];
         arrayPriceText[3].text = GameSetting.localPriceArray[6];
         arrayPriceText[4].text = GameSetting.localPriceArray[7];
-        arrayPriceText[5].text = GameSetting.localPriceArray[7];
+        arrayPriceText[5].text = GameSetting.localPriceArray[8];
 
         if (m_StoreController == null)
         {
@@ -237,6 +237,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
                 localPriceArray.Add(product.metadata.localizedPrice.ToString());
             }
+            else localPriceArray.Add("");
         }
 
         for (int i = 0; i < 6; i++)

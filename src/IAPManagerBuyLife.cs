@@ -229,6 +229,7 @@ public class IAPManagerBuyLife : MonoBehaviour, IStoreListener
 
                 localPriceArray.Add(product.metadata.localizedPrice.ToString());
             }
+            else localPriceArray.Add("");
         }
 
         if (lifeCurrency)

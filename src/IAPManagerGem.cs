@@ -41,7 +41,7 @@ public class IAPManagerGem : MonoBehaviour , IStoreListener
         arrayPriceText[2].text = GameSetting.localPriceArray[2];
         arrayPriceText[3].text = GameSetting.localPriceArray[6];
         arrayPriceText[4].text = GameSetting.localPriceArray[7];
-        arrayPriceText[5].text = GameSetting.localPriceArray[7];
+        arrayPriceText[5].text = GameSetting.localPriceArray[8];
     }
     void OnEnable()
     {
@@ -139,6 +139,12 @@ public class IAPManagerGem : MonoBehaviour , IStoreListener
                 GameConstan.AddGem(1000);
                 SoundManager.instance.Sound_BuyIAP();
                 break;
+            case "com.cook.cookinggamesmay.beginnerpack":
+                GameConstan.AddCoin(4000);
+                GameConstan.AddGem(25);
+                PlayerPrefs.SetInt("is_buy_starter_pack", 1);
+                SoundManager.instance.Sound_BuyIAP();
+                break;
            
         }
         PlayerPrefs.SetInt("buyAnyThing", 1);
@@ -230,6 +236,7 @@ public class IAPManagerGem : MonoBehaviour , IStoreListener
                 _Currency = item.metadata.isoCurrencyCode;
                 localPriceArray.Add(item.metadata.localizedPrice.ToString());
             }
+            else localPriceArray.Add("");
         }
 
         for (int i = 0; i < 6; i++)
@@ -307,6 +314,12 @@ public class IAPManagerGem : MonoBehaviour , IStoreListener
 
             addCoinGem("com.cook.cookinggamesmay.megachefpack");
         } 
+        else if (String.Equals(args.purchasedProduct.definition.id, "com.cook.cookinggamesmay.beginnerpack", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+
+            addCoinGem("com.cook.cookinggamesmay.beginnerpack");
+        }
         else
         {
             Debug.Log("Error no product !");

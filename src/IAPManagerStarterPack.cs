@@ -161,7 +161,7 @@ public class IAPManagerStarterPack : MonoBehaviour , IStoreListener
 
         foreach (Product item in controller.products.all)
         {
-            if (item.availableToPurchase && startPackPrice)
+            if (item.availableToPurchase && startPackPrice && item.definition.id == "com.cook.cookinggamesmay.beginnerpack")
             {
                     startPackPrice.text = item.metadata.isoCurrencyCode + " " + item.metadata.localizedPrice.ToString();
             }

@@ -59,7 +59,7 @@ public class LevelScreen : MonoBehaviour
         }
         else
         {
-            lockUpgrade.SetActive(false);
+            lockUpgrade.SetActive(true);
             buttonUpgrade.SetActive(false);
         }
 

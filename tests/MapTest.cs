@@ -21,6 +21,7 @@ public abstract class MapTest
         FB.IsLoggedIn = false;
         FB.Calls.Clear();
         StoreConsole.ApprovePayments = false;
+        StoreConsole.prices.Clear();
         GameSetting.Num_Levels = 1;
         LevelScreen.numberStar = 0;
         SettingSoundMusic.volumSound = 1f;

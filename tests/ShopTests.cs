@@ -46,6 +46,10 @@ public class ShopTests : MapTest
         StoreConsole.ApprovePayments = true;
         Click("GemShop/30Gems");
         Assert.Equal(45, PlayerPrefs.GetInt("Gem"));
+        Click("GemShop/btnBuyStarterPack");
+        Assert.Equal(4000, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(70, PlayerPrefs.GetInt("Gem"));
+        Assert.Equal(1, PlayerPrefs.GetInt("is_buy_starter_pack"));
     }
 
     [Fact]
@@ -97,6 +101,7 @@ public class ShopTests : MapTest
     [Fact]
     public void StarterPackPopupShowsItsPriceAndIsGoneOnceBought()
     {
+        StoreConsole.prices["subscription"] = 0.49m;
         Open();
         Assert.Equal("USD 2.99", IAPManagerStarterPack.instance.startPackPrice.text);
         StoreConsole.ApprovePayments = true;

@@ -10,7 +10,7 @@ public class Immortal : MonoBehaviour {
 
     private void OnEnable()
     {
-        _audioMixed.SetFloat(sound, 0f);
+        _audioMixed.SetFloat(sound, unmute);
 
         instance = this;
         DontDestroyOnLoad(gameObject);

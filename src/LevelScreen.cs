@@ -180,7 +180,7 @@ public class LevelScreen : MonoBehaviour
     }
     public void afterLoading()
     {
-        SceneManager.LoadScene(2);
+        SceneManager.LoadScene(scene);
         SoundManager.instance.SoundButtonClick();
     }
 
